@@ -1,0 +1,16 @@
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    /// <summary>
+    /// Event data for a failed ad load; Message carries the error text.
+    /// </summary>
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+
+        public AdFailedToLoadEventArgs()
+        {
+        }
+    }
+}
