@@ -1,7 +1,6 @@
 using UnityEngine;
 using PelbeLor.Library.Unity;
 using PelbeLor;
-using PelbeLor.Library.Network;
 
 public class PurchaseItem : MonoBehaviour
 {

@@ -5,8 +5,8 @@ public class ScreenManager : TMonoSingleton<ScreenManager>
 {
 	private Animator m_anim;
 
-	private ScreenCallbackFunction m_whiteInCallback;
-	private ScreenCallbackFunction m_whiteOutCallback;
+	private PelbeLor.VoidCallback m_whiteInCallback;
+	private PelbeLor.VoidCallback m_whiteOutCallback;
 
 	private bool m_isSplash;
 
@@ -83,7 +83,7 @@ public class ScreenManager : TMonoSingleton<ScreenManager>
 	/// Restarts from transparent. A call made during a splash replaces both pending callbacks
 	/// without running them.
 	/// </summary>
-	public void Splash (ScreenCallbackFunction wiCallback, ScreenCallbackFunction woCallback)
+	public void Splash (PelbeLor.VoidCallback wiCallback, PelbeLor.VoidCallback woCallback)
 	{
 		m_color = new Color (1f, 1f, 1f, 0f);
 		m_isAlpha = false;

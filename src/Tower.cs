@@ -730,6 +730,7 @@ public class Tower : MonoBehaviour
 		Undo();
 
 		SPASAdManager.Instance.isRewardVideoGet = false;
+		SPASAdManager.Instance.isRewardVideoPlay = false;
 	}
 
 	void Undo()

@@ -17,6 +17,16 @@ public class UserProperty {
 }
 	
 public class UserManager : TMonoSingleton<UserManager> {
+	public enum eDino {
+		ElectronicDino = 1,
+		DuckDino = 2,
+		TurtleDino = 3,
+		MushroomDino = 4,
+		StyracosaurusDino = 5,
+		TyrannosaurusDino = 6,
+		MegaBossDino = 7
+	}
+
 	private UserProperty m_userProperty = null;
 	private const string m_kUserString = "UserProperty";
 	private const string m_kInfiniteChocoKey = "InfiniteChoco";
@@ -62,7 +72,7 @@ public class UserManager : TMonoSingleton<UserManager> {
 
 	private void loadProperty() {
 		if (PlayerPrefs.HasKey (m_kUserString)) {
-			m_userProperty = BinaryUtil<UserProperty>.Deserialize (Library.Utility.Base64StringToBytes (PlayerPrefs.GetString (m_kUserString)));
+			m_userProperty = BinaryUtil<UserProperty>.Deserialize (Utility.Base64StringToBytes (PlayerPrefs.GetString (m_kUserString)));
 			if (m_userProperty == null) {
 				initProperty ();
 			}

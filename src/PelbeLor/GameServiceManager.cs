@@ -49,8 +49,8 @@ namespace PelbeLor {
 				leaderBoard = new PlayGamesLeaderboard ("CgkI9ILNo7UEEAIQDg");
 			}
 
-			// The leaderboard best score overwrites the local best after login, even if it is
-			// lower.
+			// After login the leaderboard best score replaces the local best only when it is
+			// higher.
 			if (Social.localUser.authenticated == false) {
 				Social.localUser.Authenticate (delegate(bool suc) {
 					if(suc) {
@@ -59,9 +59,9 @@ namespace PelbeLor {
 						leaderBoard.timeScope = TimeScope.AllTime;
 						leaderBoard.LoadScores (delegate(bool load) {
 							if(load) {
-							// Overwrites BestScore in memory only; it is saved to disk with the
-							// next write of the user property.
-							UserManager.Instance.BestScore = (int)leaderBoard.localUserScore.value;
+							// Raises BestScore in memory only, and only to a higher board score;
+							// it is saved to disk with the next write of the user property.
+							UserManager.Instance.BestScore = System.Math.Max (UserManager.Instance.BestScore, (int)leaderBoard.localUserScore.value);
 							}
 						});
 					}

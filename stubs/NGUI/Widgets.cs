@@ -1,0 +1,57 @@
+// Stand-in for NGUI (UI asset): widgets, labels, sprites, panel, UI camera and the bounds helper.
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour {
+	public Color color = Color.white;
+	public int width = 100;
+	public int height = 100;
+
+	public float alpha {
+		get { return color.a; }
+		set { color.a = value; }
+	}
+}
+
+public class UILabel : UIWidget {
+	public string text = "";
+	public int fontSize = 16;
+}
+
+public class UIBasicSprite : UIWidget {
+	// 0..1, the shown part of a filled sprite.
+	public float fillAmount = 1f;
+}
+
+public class UISprite : UIBasicSprite {
+	public string spriteName;
+}
+
+public class UI2DSprite : UIBasicSprite {
+	public Sprite sprite2D;
+}
+
+public class UIPanel : MonoBehaviour {
+	public float width;
+	public float alpha = 1f;
+}
+
+public class UICamera : MonoBehaviour {
+	public static Camera currentCamera;
+
+	void Awake () {
+		currentCamera = GetComponent<Camera> ();
+	}
+}
+
+public static class NGUIMath {
+	// The content widget's size in the space of relativeTo (scaled by both transforms), centred at zero.
+	public static Bounds CalculateRelativeWidgetBounds (Transform relativeTo, Transform content) {
+		UIWidget w = content.GetComponent<UIWidget> ();
+		Vector3 size = Vector3.zero;
+		if (w != null) {
+			Vector3 s = content.localScale, r = relativeTo.localScale;
+			size = new Vector3 (w.width * s.x / (r.x != 0f ? r.x : 1f), w.height * s.y / (r.y != 0f ? r.y : 1f), 0f);
+		}
+		return new Bounds (Vector3.zero, size);
+	}
+}
