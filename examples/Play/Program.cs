@@ -14,6 +14,7 @@ namespace Play {
 			Console.InputEncoding = new UTF8Encoding (false);
 			PlayScene.Build (args.Length > 0 ? args[0] : "dinostack.prefs");
 			Engine.StartScene ();
+			Engine.Step ();
 			Console.WriteLine ("Commands: tap, press <button path>, choose <language>, back, suspend, resume, wait <frames>, show, quit");
 			string line;
 			while (!Application.isQuit && (line = Console.ReadLine ()) != null) {
