@@ -105,7 +105,11 @@ namespace Play {
 			if (button == null) {
 				return "no button " + path;
 			}
-			if (!button.isEnabled || !button.isActiveAndEnabled) {
+			bool hidden = false;
+			for (Transform p = t; p != null; p = p.parent) {
+				hidden |= m_kPanels.Contains (p.name) && !isShown (p);
+			}
+			if (hidden || !button.isEnabled || !button.isActiveAndEnabled) {
 				return path + " can't be pressed now";
 			}
 			button.OnClick ();

@@ -126,6 +126,8 @@ namespace PelbeLor {
 		void onInterstitialClosed (object sender, EventArgs args) {
 			Action<bool> callback = m_interstitialCallback;
 			m_interstitialCallback = null;
+			// An interstitial shows once; the next one loads now.
+			LoadAdMobInterstitial ();
 			if (callback != null) {
 				isGetRewardInterstisial = true;
 				callback (true);

@@ -58,16 +58,7 @@ public class TweenAlpha : UITweener {
 	public float to = 1f;
 
 	protected override void OnUpdate (float factor) {
-		float a = from + (to - from) * factor;
-		UIWidget w = GetComponent<UIWidget> ();
-		if (w != null) {
-			w.alpha = a;
-			return;
-		}
-		UIPanel p = GetComponent<UIPanel> ();
-		if (p != null) {
-			p.alpha = a;
-		}
+		GetComponent<UIWidget> ().alpha = from + (to - from) * factor;
 	}
 }
 

@@ -26,9 +26,6 @@ public class EventDelegate {
 		m_methodName = methodName;
 	}
 
-	public MonoBehaviour target { get { return m_target; } }
-	public string methodName { get { return m_methodName; } }
-
 	// Calls the no-argument method by name, private ones of base classes included.
 	public void Execute () {
 		if (m_target == null) {

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class UIPopupList : MonoBehaviour {
-	// The list whose onChange is running.
-	public static UIPopupList current;
-
 	public List<string> items = new List<string> ();
 	public List<EventDelegate> onChange = new List<EventDelegate> ();
 
@@ -21,13 +18,7 @@ public class UIPopupList : MonoBehaviour {
 				return;
 			}
 			m_value = value;
-			UIPopupList prev = current;
-			current = this;
-			try {
-				EventDelegate.Execute (onChange);
-			} finally {
-				current = prev;
-			}
+			EventDelegate.Execute (onChange);
 		}
 	}
 

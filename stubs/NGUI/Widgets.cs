@@ -32,7 +32,6 @@ public class UI2DSprite : UIBasicSprite {
 
 public class UIPanel : MonoBehaviour {
 	public float width;
-	public float alpha = 1f;
 }
 
 public class UICamera : MonoBehaviour {
