@@ -171,7 +171,11 @@ namespace Play {
 			}
 			path = path.Length == 0 ? t.name : path + "/" + t.name;
 			UILabel label = t.GetComponent<UILabel> ();
-			if (label != null && !string.IsNullOrEmpty (label.text) && label.alpha > 0f) {
+			// NGUI fades a widget's children with it.
+			if (label != null && label.alpha <= 0f) {
+				return;
+			}
+			if (label != null && !string.IsNullOrEmpty (label.text)) {
 				sb.AppendFormat ("{0}: {1}\n", path, label.text.Replace ("\n", " "));
 			}
 			for (int i = 0; i < t.childCount; ++i) {

@@ -23,10 +23,6 @@ public abstract class UITweener : MonoBehaviour {
 		play (true);
 	}
 
-	public void PlayReverse () {
-		play (false);
-	}
-
 	// Plays back toward the start once it has left it, forward otherwise.
 	public void Toggle () {
 		play (m_factor <= 0f);

@@ -18,12 +18,10 @@ namespace UnityEngine {
 	public class Sprite : Object {
 		internal Sprite (Texture2D texture) {
 			this.texture = texture;
-			rect = textureRect = new Rect (0f, 0f, texture.width, texture.height);
+			textureRect = new Rect (0f, 0f, texture.width, texture.height);
 		}
 
 		public Texture2D texture { get; private set; }
-
-		public Rect rect { get; private set; }
 
 		public Rect textureRect { get; private set; }
 	}
@@ -36,14 +34,6 @@ namespace UnityEngine {
 		}
 
 		public byte[] bytes { get { return m_bytes; } }
-
-		public string text {
-			get {
-				using (StreamReader r = new StreamReader (new MemoryStream (m_bytes))) {
-					return r.ReadToEnd ();
-				}
-			}
-		}
 	}
 
 	public static class Resources {

@@ -96,9 +96,6 @@ namespace UnityEngine {
 		internal readonly List<Component> m_components = new List<Component> ();
 		readonly Transform m_transform;
 
-		public GameObject () : this ("New Game Object") {
-		}
-
 		public GameObject (string name) : this (name, true) {
 		}
 
@@ -169,11 +166,6 @@ namespace UnityEngine {
 				}
 			}
 			return default (T);
-		}
-
-		public T GetComponentInChildren<T> () {
-			T[] all = GetComponentsInChildren<T> ();
-			return all.Length > 0 ? all[0] : default (T);
 		}
 
 		// This object's and its active children's, depth first.

@@ -129,16 +129,6 @@ namespace UnityEngine {
 			Save ();
 		}
 
-		public static void DeleteKey (string key) {
-			m_prefs.Remove (key);
-			Save ();
-		}
-
-		public static void DeleteAll () {
-			m_prefs.Clear ();
-			Save ();
-		}
-
 		public static void Save () {
 			if (m_filePath == null) {
 				return;

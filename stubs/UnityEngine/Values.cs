@@ -70,11 +70,7 @@ namespace UnityEngine {
 
 		public static Color white { get { return new Color (1f, 1f, 1f); } }
 
-		public static Color black { get { return new Color (0f, 0f, 0f); } }
-
 		public static Color gray { get { return new Color (0.5f, 0.5f, 0.5f); } }
-
-		public static Color clear { get { return new Color (0f, 0f, 0f, 0f); } }
 	}
 
 	public struct Rect {
