@@ -41,6 +41,19 @@ public class Game : IDisposable {
 		return said;
 	}
 
+	// What the commands printed.
+	public string Said (params string[] commands) {
+		TextWriter console = Console.Out;
+		StringWriter said = new StringWriter ();
+		Console.SetOut (said);
+		try {
+			Run (commands);
+		} finally {
+			Console.SetOut (console);
+		}
+		return said.ToString ();
+	}
+
 	public Tower Tower { get { return GameObject.Find ("Tower").GetComponent<Tower> (); } }
 	public Floor Current { get { return Get<Floor> (Tower, "m_currentFloor"); } }
 	public Floor Before { get { return Get<Floor> (Tower, "m_beforeFloor"); } }

@@ -24,18 +24,6 @@ public class ShopTests {
 		return StringBagStorage.Instance.GetString (key);
 	}
 
-	static string Said (Game game, params string[] commands) {
-		TextWriter was = Console.Out;
-		StringWriter said = new StringWriter ();
-		Console.SetOut (said);
-		try {
-			game.Run (commands);
-		} finally {
-			Console.SetOut (was);
-		}
-		return said.ToString ();
-	}
-
 	[Fact]
 	public void UndoForAVideoOrForChocoAtARisingPrice () {
 		using (Game game = new Game ()) {
@@ -44,7 +32,7 @@ public class ShopTests {
 				game.Run ("wait 30");
 			}
 			Floor top = game.Before, moving = game.Current;
-			Assert.Contains ("Ad: reward video shown", Said (game, "press GameBoosterUI/BtUndo", "wait 30"));
+			Assert.Contains ("Ad: reward video shown", game.Said ("press GameBoosterUI/BtUndo", "wait 30"));
 			Assert.Equal ("12 ft", game.Label ("InGameUI/LabelScore"));
 			Assert.Equal (Floor.State.kFall, Game.Get<Floor.State> (moving, "m_state"));
 			Assert.Same (top, game.Current);
@@ -68,7 +56,7 @@ public class ShopTests {
 	[Fact]
 	public void ReadyBoostersAddFloorsOrFeverAtRisingPrices () {
 		using (Game game = new Game ()) {
-			Assert.Contains ("Ad: interstitial shown", Said (game, "press ReadyBoosterUI/BtFtUp", "wait 150"));
+			Assert.Contains ("Ad: interstitial shown", game.Said ("press ReadyBoosterUI/BtFtUp", "wait 150"));
 			Assert.Equal ("20 ft", game.Label ("InGameUI/LabelScore"));
 			Assert.Equal (2000, User.Choco);
 			game.Run ("press ReadyBoosterUI/BtHeadStart", "wait 150");
@@ -175,14 +163,14 @@ public class ShopTests {
 			Assert.False (game.Shown ("PopUpGoogleDesc"));
 			Assert.False (SPASAdManager.Instance.IsNoAds);
 			Assert.Equal (2000, User.Choco);
-			Assert.Contains ("Ad: reward video shown", Said (game, "press BottomUI/BtShop", "press PopUpShop/BtVideo"));
+			Assert.Contains ("Ad: reward video shown", game.Said ("press BottomUI/BtShop", "press PopUpShop/BtVideo"));
 			Assert.Equal (2600, User.Choco);
 			game.Run ("press PopUpShop/BtNoAdsDesc");
 			Assert.True (game.Shown ("PopUpNoAdsDesc"));
 			Assert.True (On ("PopUpNoAdsDesc/LabelGoogle"));
 			Assert.False (On ("PopUpNoAdsDesc/LabelApple"));
 			game.Run ("press PopUpNoAdsDesc/BtClose");
-			Assert.Contains ("Ad: interstitial shown", Said (game, "press PopUpShop/BtClose"));
+			Assert.Contains ("Ad: interstitial shown", game.Said ("press PopUpShop/BtClose"));
 			Assert.False (game.Shown ("PopUpShop"));
 		}
 	}
@@ -201,7 +189,7 @@ public class ShopTests {
 			Assert.True (SPASAdManager.Instance.IsNoAds);
 			Assert.Equal (S ("shopui_soldout"), game.Label ("PopUpShop/NoAdsBtn/Price"));
 			Assert.False (C<UIButton> ("PopUpShop/NoAdsBtn/Bt").enabled);
-			Assert.DoesNotContain ("Ad:", Said (game, "press PopUpShop/BtClose", "tap", "wait 90", "press ReadyBoosterUI/BtFtUp", "wait 150", "press InGameUI/BtPause", "press PopUpPause/BtStop", "wait 120"));
+			Assert.DoesNotContain ("Ad:", game.Said ("press PopUpShop/BtClose", "tap", "wait 90", "press ReadyBoosterUI/BtFtUp", "wait 150", "press InGameUI/BtPause", "press PopUpPause/BtStop", "wait 120"));
 			Assert.Equal (20, game.Tower.iFloor);
 			Assert.Equal (choco - 200, User.Choco);
 

@@ -127,7 +127,7 @@ public class StackTests {
 			Assert.Equal ("14ft", game.Label ("ResultUI/LabelScore"));
 			Assert.Equal (14, UserManager.Instance.BestScore);
 			Assert.Equal (3, Game.Get<UserProperty> (UserManager.Instance, "m_userProperty").MaxSuper);
-			Assert.Equal (14, PlayGamesPlatform.Instance.BestScore ("CgkI9ILNo7UEEAIQDg"));
+			Assert.Equal (14, ((PlayGamesPlatform)Social.Active).BestScore ("CgkI9ILNo7UEEAIQDg"));
 			game.Run ("press BottomUI/BtAchievement");
 			Assert.Contains ("Ad: interstitial shown", output.ToString ());
 			Assert.Contains ("CgkI9ILNo7UEEAIQAg: 70%", output.ToString ());

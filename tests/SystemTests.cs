@@ -10,18 +10,6 @@ using Play;
 using Xunit;
 
 public class SystemTests {
-	static string Said (Game game, params string[] commands) {
-		TextWriter console = Console.Out;
-		StringWriter said = new StringWriter ();
-		Console.SetOut (said);
-		try {
-			game.Run (commands);
-		} finally {
-			Console.SetOut (console);
-		}
-		return said.ToString ();
-	}
-
 	[Fact]
 	public void OptionsToggleSoundPickEachLanguageAndOpenLinks () {
 		using (Game game = new Game ()) {
@@ -40,7 +28,7 @@ public class SystemTests {
 				texts.Add (game.Label ("PopUpOptionAOS/BtSound/Label"));
 			}
 			Assert.Equal (13, texts.Count);
-			string said = Said (game, "press PopUpOptionAOS/BtRate", "press PopUpOptionAOS/BtFacebook", "press BottomUI/BtMoreApps");
+			string said = game.Said ("press PopUpOptionAOS/BtRate", "press PopUpOptionAOS/BtFacebook", "press BottomUI/BtMoreApps");
 			Assert.Contains ("OpenURL https://play.google.com/store/apps/details?id=com.example.dinostack.google\n", said);
 			Assert.Contains ("OpenURL https://www.facebook.com/ExampleGameStudio/\n", said);
 			Assert.Contains ("OpenURL https://play.google.com/store/apps/dev?id=0000000000000000000\n", said);
@@ -52,7 +40,7 @@ public class SystemTests {
 		using (Game game = new Game ()) {
 			Assert.True (Social.localUser.authenticated);
 			game.Run ("press InGameUI/BtPause", "press PopUpPause/BtStop", "wait 120");
-			string said = Said (game, "press BottomUI/BtLeaderBoard", "press BottomUI/BtAchievement");
+			string said = game.Said ("press BottomUI/BtLeaderBoard", "press BottomUI/BtAchievement");
 			Assert.Contains ("Leaderboard CgkI9ILNo7UEEAIQDg: 10\n", said);
 			Assert.Contains ("Achievement CgkI9ILNo7UEEAIQAQ: 83.3", said);
 		}
@@ -76,7 +64,7 @@ public class SystemTests {
 	[Fact]
 	public void PauseStopsTheFloorUntilResumedAndExitQuits () {
 		using (Game game = new Game ()) {
-			Assert.Contains ("Ad: banner shown", Said (game, "press InGameUI/BtPause"));
+			Assert.Contains ("Ad: banner shown", game.Said ("press InGameUI/BtPause"));
 			Assert.True (game.Shown ("PopUpPause"));
 			Assert.True (SystemManager.Instance.IsPaused);
 			float x = game.Current.transform.position.x;

@@ -16,7 +16,7 @@ namespace GooglePlayGames {
 		SortedDictionary<string, long> m_scores = new SortedDictionary<string, long> (StringComparer.Ordinal);
 		SortedDictionary<string, double> m_progress = new SortedDictionary<string, double> (StringComparer.Ordinal);
 
-		public static PlayGamesPlatform Instance {
+		static PlayGamesPlatform Instance {
 			get {
 				if (m_instance == null) {
 					m_instance = new PlayGamesPlatform ();
