@@ -37,24 +37,16 @@ namespace UnityEngine {
 	}
 
 	public static class Resources {
-		static string m_root;
+		// The "Resources" folder beside the running program.
+		static readonly string m_root = Path.Combine (AppDomain.CurrentDomain.BaseDirectory, "Resources");
 		static readonly Dictionary<string, Object> m_cache = new Dictionary<string, Object> ();
-
-		// The "Resources" folder beside the running program unless set.
-		public static string Root {
-			get { return m_root ?? (m_root = Path.Combine (AppDomain.CurrentDomain.BaseDirectory, "Resources")); }
-			set {
-				m_root = value;
-				m_cache.Clear ();
-			}
-		}
 
 		// TextAsset: any file <path>.*; Sprite: <path>.png. Null when missing.
 		public static T Load<T> (string path) where T : Object {
 			string key = typeof (T).Name + ":" + path;
 			Object asset;
 			if (!m_cache.TryGetValue (key, out asset)) {
-				asset = load (typeof (T), Path.Combine (Root, path));
+				asset = load (typeof (T), Path.Combine (m_root, path));
 				if ((object)asset != null) {
 					asset.name = Path.GetFileName (path);
 					m_cache[key] = asset;
