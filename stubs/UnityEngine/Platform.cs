@@ -61,7 +61,8 @@ namespace UnityEngine {
 	public static class Application {
 		public static int targetFrameRate { get; set; } = -1;
 
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		// The machine's language (Mono reads it from LANG), as Unity reads the device's.
+		public static SystemLanguage systemLanguage { get; set; } = deviceLanguage (CultureInfo.CurrentUICulture);
 
 		// Set by Quit; the host ends then.
 		public static bool isQuit { get; internal set; }
@@ -73,6 +74,16 @@ namespace UnityEngine {
 		public static void Quit () {
 			Console.WriteLine ("Quit");
 			isQuit = true;
+		}
+
+		static SystemLanguage deviceLanguage (CultureInfo culture) {
+			string[] parts = culture.Name.Split ('-');
+			if (parts[0] == "zh") {
+				bool traditional = Array.Exists (parts, p => p == "TW" || p == "HK" || p == "MO" || p == "Hant");
+				return traditional ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+			}
+			string name = CultureInfo.GetCultureInfo (parts[0]).EnglishName;
+			return Enum.IsDefined (typeof (SystemLanguage), name) ? (SystemLanguage)Enum.Parse (typeof (SystemLanguage), name) : SystemLanguage.Unknown;
 		}
 	}
 
