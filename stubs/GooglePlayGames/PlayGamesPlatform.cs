@@ -92,13 +92,13 @@ namespace GooglePlayGames {
 		}
 	}
 
-	public class PlayGamesLeaderboard : ILeaderboard {
+	public class PlayGamesLeaderboard {
 		public PlayGamesLeaderboard (string id) {
 			this.id = id;
 			localUserScore = new Score ();
 		}
 
-		public string id { get; set; }
+		public string id { get; private set; }
 		public TimeScope timeScope { get; set; }
 		public IScore localUserScore { get; private set; }
 

@@ -4,7 +4,6 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour {
 	public Color color = Color.white;
 	public int width = 100;
-	public int height = 100;
 
 	public float alpha {
 		get { return color.a; }
@@ -43,14 +42,14 @@ public class UICamera : MonoBehaviour {
 }
 
 public static class NGUIMath {
-	// The content widget's size in the space of relativeTo (scaled by both transforms), centred at zero.
+	// The content widget's width in the space of relativeTo (scaled by both transforms).
 	public static Bounds CalculateRelativeWidgetBounds (Transform relativeTo, Transform content) {
 		UIWidget w = content.GetComponent<UIWidget> ();
 		Vector3 size = Vector3.zero;
 		if (w != null) {
-			Vector3 s = content.localScale, r = relativeTo.localScale;
-			size = new Vector3 (w.width * s.x / (r.x != 0f ? r.x : 1f), w.height * s.y / (r.y != 0f ? r.y : 1f), 0f);
+			float r = relativeTo.localScale.x;
+			size = new Vector3 (w.width * content.localScale.x / (r != 0f ? r : 1f), 0f);
 		}
-		return new Bounds (Vector3.zero, size);
+		return new Bounds { size = size };
 	}
 }

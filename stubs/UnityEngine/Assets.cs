@@ -18,7 +18,7 @@ namespace UnityEngine {
 	public class Sprite : Object {
 		internal Sprite (Texture2D texture) {
 			this.texture = texture;
-			textureRect = new Rect (0f, 0f, texture.width, texture.height);
+			textureRect = new Rect { height = texture.height };
 		}
 
 		public Texture2D texture { get; private set; }

@@ -27,10 +27,6 @@ namespace UnityEngine {
 			return m_gameObject.GetComponentsInChildren<T> ();
 		}
 
-		public void SendMessage (string methodName) {
-			m_gameObject.SendMessage (methodName);
-		}
-
 		// Whether it wants OnEnable (Behaviour.enabled).
 		internal virtual bool wantsOn { get { return false; } }
 
@@ -134,10 +130,6 @@ namespace UnityEngine {
 				return null;
 			}
 			return Engine.startRoutine (this, methodName, (IEnumerator)m.Invoke (this, null));
-		}
-
-		public Coroutine StartCoroutine (IEnumerator routine) {
-			return Engine.startRoutine (this, null, routine);
 		}
 
 		public void StopCoroutine (string methodName) {

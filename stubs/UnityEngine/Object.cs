@@ -13,10 +13,6 @@ namespace UnityEngine {
 		}
 
 		// As in Unity, a destroyed object counts as null.
-		public static implicit operator bool (Object o) {
-			return (object)o != null && !o.m_destroyed;
-		}
-
 		public static bool operator == (Object a, Object b) {
 			if ((object)a == null) {
 				return (object)b == null || b.m_destroyed;
@@ -37,14 +33,6 @@ namespace UnityEngine {
 
 		public override int GetHashCode () {
 			return base.GetHashCode ();
-		}
-
-		public override string ToString () {
-			return name + " (" + GetType ().Name + ")";
-		}
-
-		public static Object Instantiate (Object original) {
-			return Engine.instantiate (original, false, Vector3.zero, Quaternion.identity);
 		}
 
 		public static T Instantiate<T> (T original) where T : Object {

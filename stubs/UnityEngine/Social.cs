@@ -4,7 +4,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms {
 	public enum TimeScope {
-		Today, Week, AllTime
+		AllTime = 2
 	}
 
 	public interface ILocalUser {
@@ -14,13 +14,6 @@ namespace UnityEngine.SocialPlatforms {
 
 	public interface IScore {
 		long value { get; }
-	}
-
-	public interface ILeaderboard {
-		string id { get; }
-		TimeScope timeScope { get; }
-		IScore localUserScore { get; }
-		void LoadScores (Action<bool> callback);
 	}
 
 	public interface ISocialPlatform {

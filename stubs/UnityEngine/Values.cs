@@ -36,10 +36,6 @@ namespace UnityEngine {
 		public static Vector3 operator * (Vector3 a, float d) {
 			return new Vector3 (a.x * d, a.y * d, a.z * d);
 		}
-
-		public static Vector3 operator * (float d, Vector3 a) {
-			return a * d;
-		}
 	}
 
 	public struct Quaternion {
@@ -74,31 +70,19 @@ namespace UnityEngine {
 	}
 
 	public struct Rect {
-		public float x, y, width, height;
-
-		public Rect (float x, float y, float width, float height) {
-			this.x = x;
-			this.y = y;
-			this.width = width;
-			this.height = height;
-		}
+		public float height;
 	}
 
 	public struct Bounds {
-		public Vector3 center, size;
-
-		public Bounds (Vector3 center, Vector3 size) {
-			this.center = center;
-			this.size = size;
-		}
+		public Vector3 size;
 	}
 
 	public enum TouchPhase {
-		Began, Moved, Stationary, Ended, Canceled
+		Began
 	}
 
 	public enum KeyCode {
-		None = 0, Escape = 27
+		Escape = 27
 	}
 
 	public enum SystemLanguage {
