@@ -42,7 +42,9 @@ public class PList : Dictionary<string, object>
 		// keeps the DTD from being fetched.
 		settings.ProhibitDtd = false;
 		settings.XmlResolver = null;
-		this.Load (XmlReader.Create (file, settings));
+		using (XmlReader reader = XmlReader.Create (file, settings)) {
+			this.Load (reader);
+		}
 	}
 
 	public void Load (XDocument doc)
@@ -94,7 +96,7 @@ public class PList : Dictionary<string, object>
 		case "real":
 			if(val.Value == null || val.Value == string.Empty)
 				return 0.0f;
-			return float.Parse(val.Value);
+			return float.Parse(val.Value, System.Globalization.CultureInfo.InvariantCulture);
 		case "true":
 			return true;
 		case "false":

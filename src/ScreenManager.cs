@@ -46,7 +46,7 @@ public class ScreenManager : TMonoSingleton<ScreenManager>
 		if (m_isSplash) {
 			if (!m_isAlpha) {
 				
-				if (m_box.color.a < 1f) {
+				if (m_color.a < 1f) {
 					m_color.a += Time.deltaTime * m_timeSpeed;
 
 					if (m_color.a >= 1f) {
@@ -95,19 +95,22 @@ public class ScreenManager : TMonoSingleton<ScreenManager>
 	public void OnWhiteInCallback ()
 	{
 		if (null != m_whiteInCallback) {
-			m_whiteInCallback ();
-			// Cleared after running, so each callback fires at most once per splash.
+			// Cleared before running, so each callback fires at most once per splash and one that
+			// starts a new splash keeps the new callback.
+			PelbeLor.VoidCallback callback = m_whiteInCallback;
 			m_whiteInCallback = null;
+			callback ();
 		}
 	}
 
 	public void OnWhiteOutCallback ()
 	{
-		if (null != m_whiteOutCallback) {
-			m_whiteOutCallback ();
-			m_whiteOutCallback = null;
-		}
 		m_isSplash = false;
+		if (null != m_whiteOutCallback) {
+			PelbeLor.VoidCallback callback = m_whiteOutCallback;
+			m_whiteOutCallback = null;
+			callback ();
+		}
 	}
 
 	public void ShowFeverAppear ()

@@ -55,12 +55,13 @@ public class StringBagStorage
 		if (PlayerPrefs.HasKey (m_kLanguageString)) {
 			tempLang = (SupportLanguage)PlayerPrefs.GetInt (m_kLanguageString);
 		} else {
-			// Korean has no case here, so Korean devices start in English until a language is
-			// chosen.
 			switch (Application.systemLanguage) {
 			case SystemLanguage.English:
 				tempLang = SupportLanguage.kEnglish;
                     break;
+			case SystemLanguage.Korean:
+				tempLang = SupportLanguage.kKorean;
+				break;
 
 			// Generic Chinese maps to simplified.
 			case SystemLanguage.Chinese:

@@ -617,7 +617,9 @@ public class Tower : MonoBehaviour
 			}
 		}
 
-		makeFloorEffect(m_beforeFloor);
+		// A bonus run leaves the placed floor as the current one; otherwise buildTower has made it
+		// the one before.
+		makeFloorEffect(0 < m_bonusFloorCount ? m_currentFloor : m_beforeFloor);
 
 		if (m_super >= 10 && isSuper)
 		{

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
+using GooglePlayGames;
 using UnityEngine;
 using PelbeLor;
 using Play;
@@ -43,6 +45,12 @@ public class SystemTests {
 			string said = game.Said ("press BottomUI/BtLeaderBoard", "press BottomUI/BtAchievement");
 			Assert.Contains ("Leaderboard CgkI9ILNo7UEEAIQDg: 10\n", said);
 			Assert.Contains ("Achievement CgkI9ILNo7UEEAIQAQ: 83.3", said);
+			// A first sign-in that did not go through: the board button signs in, and reports count again.
+			Social.localUser.GetType ().GetField ("m_authenticated", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (Social.localUser, false);
+			typeof (GameServiceManager).GetField ("m_isConnected", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (GameServiceManager.Instance, false);
+			game.Run ("press BottomUI/BtLeaderBoard");
+			GameServiceManager.Instance.SubmitScore ("CgkI9ILNo7UEEAIQDg", 700);
+			Assert.Equal (700, ((PlayGamesPlatform)Social.Active).BestScore ("CgkI9ILNo7UEEAIQDg"));
 		}
 	}
 
@@ -205,6 +213,13 @@ public class SystemTests {
 		Assert.Equal (new object[] { "a", 7, 1.5f, true, false }, new object[] { plist["s"], plist["i"], plist["r"], plist["t"], plist["f"] });
 		Assert.Equal (0, ((PList)plist["d"])["n"]);
 		Assert.Equal (new List<object> { "x", 2 }, plist["a"]);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo ("fr-FR");
+		try {
+			Assert.Equal (1.5f, new PList (XDocument.Parse ("<plist><dict><key>r</key><real>1.5</real></dict></plist>"))["r"]);
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.ThrowsAny<ArgumentException> (() => new PList (XDocument.Parse ("<plist><dict><key>k</key></dict></plist>")));
 		Assert.Throws<ArgumentException> (() => new PList (XDocument.Parse ("<plist><dict><key>k</key><date>2020-01-01</date></dict></plist>")));
 	}

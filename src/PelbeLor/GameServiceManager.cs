@@ -110,6 +110,7 @@ namespace PelbeLor {
 			if (Social.localUser.authenticated == false) {
 				Social.localUser.Authenticate ((bool success) => {
 					if (success == true) {
+						m_isConnected = true;
 						Social.ShowLeaderboardUI ();
 					} else {
 						Debug.LogError ("Loginfalse");
@@ -123,6 +124,7 @@ namespace PelbeLor {
 			if (Social.localUser.authenticated == false) {
 				Social.localUser.Authenticate ((bool success) => {
 					if (success == true) {
+						m_isConnected = true;
 						Social.ShowAchievementsUI ();
 					} else {
 						Debug.LogError ("Loginfalse");
