@@ -13,7 +13,7 @@ public class UIManager : TMonoSingleton<UIManager> {
 	InGameUI m_inGameUI = null;
 	FadeInOut m_fade = null;
 	ResultUI m_resultUI = null;
-	DinosaurUI m_dinnosaurUI = null;
+	DinosaurUI m_dinosaurUI = null;
 	GameObject m_bottomUI = null;
 	GameObject m_gameBoosterUI = null;
 	GameObject m_readyBoosterUI = null;
@@ -36,11 +36,11 @@ public class UIManager : TMonoSingleton<UIManager> {
 		m_bottomUI = GameObject.Find ("BottomUI");
 		m_gameBoosterUI = GameObject.Find ("GameBoosterUI");
 		m_readyBoosterUI = GameObject.Find ("ReadyBoosterUI");
-		m_dinnosaurUI = GameObject.Find ("DinosaurUI").GetComponent<DinosaurUI> ();
+		m_dinosaurUI = GameObject.Find ("DinosaurUI").GetComponent<DinosaurUI> ();
 
 		// The dinosaur and in-game panels start hidden; the title screen is the only one left
 		// visible at launch.
-		m_dinnosaurUI.gameObject.SetActive (false);
+		m_dinosaurUI.gameObject.SetActive (false);
 		m_inGameUI.gameObject.SetActive (false);
 
 		m_popUpPause = GameObject.Find ("PopUpPause");
@@ -238,7 +238,7 @@ public class UIManager : TMonoSingleton<UIManager> {
 			OnClickShopNoAdsDescExit ();
 		} else if (m_popupGooglePurchaseDesc.activeSelf) {
 			m_popupGooglePurchaseDesc.SetActive (false);
-		} else if (m_dinnosaurUI.gameObject.activeSelf) {
+		} else if (m_dinosaurUI.gameObject.activeSelf) {
 			// 공룡 상세 팝업이 열려있는 상태
 			OnClickBtCloseDinosaurUI ();
 		} else if (m_popupShop.activeSelf) {
@@ -351,18 +351,18 @@ public class UIManager : TMonoSingleton<UIManager> {
 	}
 
 	public void OnClickBtDinosaur() {
-		m_dinnosaurUI.gameObject.SetActive (true);
+		m_dinosaurUI.gameObject.SetActive (true);
 
 		// SetDino runs only once the panel reports it is initialised.
-		if (m_dinnosaurUI.GetComponent<DinosaurUI> ().isInit == true) {
-			m_dinnosaurUI.GetComponent<DinosaurUI> ().SetDino ();
+		if (m_dinosaurUI.isInit == true) {
+			m_dinosaurUI.SetDino ();
 		}
 
 		TouchManager.Instance.isTouchEnabled = false;
 	}
 
 	public void OnClickBtCloseDinosaurUI() {
-		m_dinnosaurUI.gameObject.SetActive (false);
+		m_dinosaurUI.gameObject.SetActive (false);
 
 		TouchManager.Instance.isTouchEnabled = true;
 
@@ -390,11 +390,10 @@ public class UIManager : TMonoSingleton<UIManager> {
 		// keeps its current text.
 		if (PurchaseManager.Instance.StoreController != null) {
 			
-			var id = "ds_noads";
 			m_popupShopNoAdsBtn.GetComponent<PurchaseItem> ().m_itemPrice.text = 
 				SPASAdManager.Instance.IsNoAds == true ? 
 					StringBagStorage.Instance.GetString ("shopui_soldout") : 
-					PurchaseManager.Instance.StoreController.products.WithStoreSpecificID (id).metadata.localizedPriceString; 
+					PurchaseManager.Instance.StoreController.products.WithStoreSpecificID ("ds_noads").metadata.localizedPriceString; 
 
 				
 		} 
@@ -441,8 +440,8 @@ public class UIManager : TMonoSingleton<UIManager> {
 	}
 
 	public void UpdateDinoUI() {
-		if (null != m_dinnosaurUI) {
-			m_dinnosaurUI.UpdateDino ();
+		if (null != m_dinosaurUI) {
+			m_dinosaurUI.UpdateDino ();
 		}
 	}
 
@@ -452,7 +451,7 @@ public class UIManager : TMonoSingleton<UIManager> {
 		// hides whichever button is pressed.
 		m_popupGooglePurchaseDesc.GetComponent<PopupUI> ().SetCallBack (delegate(bool suc) {
 			if(suc)
-				this.m_dinnosaurUI.OnClickBtUnlockPrice();
+				this.m_dinosaurUI.OnClickBtUnlockPrice();
 			m_popupGooglePurchaseDesc.SetActive(false);
 		});
 	}
