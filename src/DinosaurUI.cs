@@ -93,7 +93,7 @@ public class DinosaurUI : MonoBehaviour {
 
         // Ids above 5 get the panel with a store price. The product is ds_dino1 for kDino6 and
         // ds_dino2 for any other id, which must match OnClickBtUnlockPrice.
-        if ( id > 5 )
+        if ( id > (int)Const.DINOSAUR.kDino5 )
         {
             m_btUnlockPrice.SetActive(TMonoSingleton<UserManager>.Instance.IsHaveDino(id) == false);
             m_btUnlock.SetActive(false);
@@ -152,9 +152,8 @@ public class DinosaurUI : MonoBehaviour {
 
     public void OnClickBtUnlockPrice()
     {
-        string id = string.Empty;
         // Same id-to-product mapping as the price label in SetDino; change both together.
-        id = m_index == (int)Const.DINOSAUR.kDino6 ? "ds_dino1" : "ds_dino2";
+        string id = m_index == (int)Const.DINOSAUR.kDino6 ? "ds_dino1" : "ds_dino2";
 
         TMonoSingleton<PelbeLor.PurchaseManager>.Instance.OnPurchaseClicked(id);
     }
