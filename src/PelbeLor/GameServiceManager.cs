@@ -100,7 +100,7 @@ namespace PelbeLor {
 			if (isConnected == false)
 				return;
 
-			Social.ReportScore ((long)score, id, null);
+			Social.ReportScore (score, id, null);
 		}
 
 		/// <summary>
