@@ -69,7 +69,7 @@ public class Tower : MonoBehaviour
 		{
 			m_neckList = new List<Floor>();
 
-			m_firstFloor = transform.transform.Find("FirstFloor").gameObject.GetComponent<Floor>();
+			m_firstFloor = transform.Find("FirstFloor").gameObject.GetComponent<Floor>();
 
 			m_neckLink = transform.Find("Neck").gameObject;
 			m_neckLink.SetActive(false);
@@ -487,50 +487,50 @@ public class Tower : MonoBehaviour
 
 		m_currentFloor.ChangeState(Floor.State.kStop);
 
-		Vector3 pos = m_beforeFloor.transform.position;
+		Vector3 beforeLeft = m_beforeFloor.transform.position;
 		// Edges are measured with the lower floor's width, not the moving floor's own width;
 		// widths are stored in pixels and divided by 100 to get world units.
-		pos.x -= m_beforeFloor.GetWidth() / 100 / 2;
+		beforeLeft.x -= m_beforeFloor.GetWidth() / 100 / 2;
 
-		Vector3 pos2 = m_beforeFloor.transform.position;
-		pos2.x += m_beforeFloor.GetWidth() / 100 / 2;
+		Vector3 beforeRight = m_beforeFloor.transform.position;
+		beforeRight.x += m_beforeFloor.GetWidth() / 100 / 2;
 
-		Vector3 pos3 = m_currentFloor.transform.position;
-		pos3.x -= m_beforeFloor.GetWidth() / 100 / 2;
-		Vector3 pos4 = m_currentFloor.transform.position;
-		pos4.x += m_beforeFloor.GetWidth() / 100 / 2;
+		Vector3 currentLeft = m_currentFloor.transform.position;
+		currentLeft.x -= m_beforeFloor.GetWidth() / 100 / 2;
+		Vector3 currentRight = m_currentFloor.transform.position;
+		currentRight.x += m_beforeFloor.GetWidth() / 100 / 2;
 
-		float posx1 = pos3.x;
-		float posx2 = pos4.x;
-		float leftX = m_currentFloor.transform.position.x;
+		float leftEdge = currentLeft.x;
+		float rightEdge = currentRight.x;
+		float placedX = m_currentFloor.transform.position.x;
 		float centerX = m_currentFloor.transform.position.x;
 		// Example: a lower floor 200 wide under a moving floor centred 0.3 units to its right
-		// gives posx2 - pos2.x = 0.3, so the clipped width is 170 and 30 falls off.
-		float width = (posx2 - posx1) * 100f;
+		// gives rightEdge - beforeRight.x = 0.3, so the clipped width is 170 and 30 falls off.
+		float width = (rightEdge - leftEdge) * 100f;
 		float fell = m_currentFloor.GetWidth() - width;
 
 		int fell_direction = 0;
 
 		// Only one side is clipped. The right overhang is checked first, and the left check runs
 		// only when the right edge stays inside.
-		if (posx2 > pos2.x)
+		if (rightEdge > beforeRight.x)
 		{
-			leftX -= (posx2 - pos2.x) / 2;
-			posx2 = pos2.x;
-			width = (posx2 - posx1) * 100f;
+			placedX -= (rightEdge - beforeRight.x) / 2;
+			rightEdge = beforeRight.x;
+			width = (rightEdge - leftEdge) * 100f;
 			fell = m_currentFloor.GetWidth() - width;
 			// centerX puts the falling piece just beyond the clipped edge, half of its own width
 			// out from the cut.
-			centerX = posx2 + (m_currentFloor.GetWidth() - width) / 100f / 2;
+			centerX = rightEdge + (m_currentFloor.GetWidth() - width) / 100f / 2;
 			fell_direction = 1;
 		}
-		else if (posx1 < pos.x)
+		else if (leftEdge < beforeLeft.x)
 		{
-			leftX += (pos.x - posx1) / 2;
-			posx1 = pos.x;
-			width = (posx2 - posx1) * 100f;
+			placedX += (beforeLeft.x - leftEdge) / 2;
+			leftEdge = beforeLeft.x;
+			width = (rightEdge - leftEdge) * 100f;
 			fell = m_currentFloor.GetWidth() - width;
-			centerX = posx1 - (m_currentFloor.GetWidth() - width) / 100f / 2;
+			centerX = leftEdge - (m_currentFloor.GetWidth() - width) / 100f / 2;
 			fell_direction = -1;
 		}
 
@@ -575,7 +575,7 @@ public class Tower : MonoBehaviour
 			// never narrows on a precise drop.
 			fell = 0f;
 			width = m_beforeFloor.GetWidth();
-			leftX = m_beforeFloor.transform.position.x;
+			placedX = m_beforeFloor.transform.position.x;
 		}
 		else if (!isAwesome)
 		{
@@ -591,7 +591,7 @@ public class Tower : MonoBehaviour
 
 		{
 			Vector3 tempPos = m_currentFloor.transform.position;
-			tempPos.x = leftX;
+			tempPos.x = placedX;
 
 			m_currentFloor.SetPosition(tempPos);
 			m_currentFloor.SetWidth(width);
@@ -822,8 +822,7 @@ public class Tower : MonoBehaviour
 			bonusCount = 20;
 			break;
 		case (int)UserManager.eDino.MushroomDino:
-			// This reuses the particle pool size, which is 30, as the bonus floor count.
-			bonusCount = Tower.m_kParticleCount;
+			bonusCount = 30;
 			break;
 		case (int)UserManager.eDino.StyracosaurusDino:
 			bonusCount = 40;
