@@ -146,65 +146,65 @@ public class CameraManager : TMonoSingleton<CameraManager>
             return;
         }
         // Colours cycle every 350 floors in seven 50-floor bands. Each band blends from the
-        // previous entry (index3) to its own (index2), and band 0 blends from entry 6, so both
+        // previous entry to its own, and band 0 blends from entry 6, so both
         // lists need at least 7 colours. For example, floor 420 gives index 70, band 1, and
         // progress 0.4 from colour 0 to colour 1.
         int index = m_tower.iFloor % 350;
-        int index2 = 0;
-        int index3 = 0;
+        int nextIndex = 0;
+        int beforeIndex = 0;
         float progress = 0.0f;
         if (index < 50)
         {
-            index2 = 0;
-            index3 = 6;
+            nextIndex = 0;
+            beforeIndex = 6;
             progress = index / 50f;
         }
         else if (index < 100)
         {
-            index2 = 1;
-            index3 = 0;
+            nextIndex = 1;
+            beforeIndex = 0;
             progress = (index - 50f) / 50f;
         }
         else if (index < 150)
         {
-            index2 = 2;
-            index3 = 1;
+            nextIndex = 2;
+            beforeIndex = 1;
             progress = (index - 100f) / 50f;
         }
         else if (index < 200)
         {
-            index2 = 3;
-            index3 = 2;
+            nextIndex = 3;
+            beforeIndex = 2;
             progress = (index - 150f) / 50f;
         }
         else if (index < 250)
         {
-            index2 = 4;
-            index3 = 3;
+            nextIndex = 4;
+            beforeIndex = 3;
             progress = (index - 200f) / 50f;
         }
         else if (index < 300)
         {
-            index2 = 5;
-            index3 = 4;
+            nextIndex = 5;
+            beforeIndex = 4;
             progress = (index - 250f) / 50f;
         }
         else
         {
-            index2 = 6;
-            index3 = 5;
+            nextIndex = 6;
+            beforeIndex = 5;
             progress = (index - 300f) / 50f;
         }
-        Camera.main.backgroundColor = calculateProgressColor(m_bgColorList[index3], m_bgColorList[index2], progress);
-        m_gradSprite.color = calculateProgressColor(m_gradColorList[index3], m_gradColorList[index2], progress);
+        Camera.main.backgroundColor = calculateProgressColor(m_bgColorList[beforeIndex], m_bgColorList[nextIndex], progress);
+        m_gradSprite.color = calculateProgressColor(m_gradColorList[beforeIndex], m_gradColorList[nextIndex], progress);
 
     }
 
-    private Color calculateProgressColor(Color beforeColor, Color nextColor, float fP)
+    private Color calculateProgressColor(Color beforeColor, Color nextColor, float progress)
     {
-        float red = beforeColor.r + ((nextColor.r - beforeColor.r) * fP);
-        float green = beforeColor.g + ((nextColor.g - beforeColor.g) * fP);
-        float blue = beforeColor.b + ((nextColor.b - beforeColor.b) * fP);
+        float red = beforeColor.r + ((nextColor.r - beforeColor.r) * progress);
+        float green = beforeColor.g + ((nextColor.g - beforeColor.g) * progress);
+        float blue = beforeColor.b + ((nextColor.b - beforeColor.b) * progress);
         // Alpha is not carried over; the three-argument Color is always opaque.
         return new Color(red, green, blue);
     }
