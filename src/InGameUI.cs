@@ -45,11 +45,11 @@ public class InGameUI : MonoBehaviour
 	/// Opens the prompt at floor 10 and closes it from floor 11 on. Floors below 10 leave it as it
 	/// is.
 	/// </summary>
-	public void SetTutorialProgress (int m_floor)
+	public void SetTutorialProgress (int floor)
 	{
-		if (11 <= m_floor) {
+		if (11 <= floor) {
 			CloseTutorial ();
-		} else if (10 == m_floor) {
+		} else if (10 == floor) {
 			OpenTutorial ();
 			return;
 		} 

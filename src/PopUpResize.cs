@@ -22,7 +22,7 @@ public class PopUpResize : MonoBehaviour
 		UI2DSprite bgSprite = bg.GetComponent<UI2DSprite> ();
 		Bounds item = NGUIMath.CalculateRelativeWidgetBounds (UICamera.currentCamera.transform, bgSprite.transform);
 
-		float BgWith = item.size.x;
+		float bgWidth = item.size.x;
 
 		UIPanel outPanel = GameObject.Find ("UI Root").GetComponent<UIPanel> ();
 		float targetWidth = 300f * (Screen.dpi / 160f);
@@ -36,7 +36,7 @@ public class PopUpResize : MonoBehaviour
 		targetBgWidth *= 1.05f;
 
 
-		float targetResize = (targetBgWidth / Screen.width) / (BgWith / outPanel.width);
+		float targetResize = (targetBgWidth / Screen.width) / (bgWidth / outPanel.width);
 		transform.localScale = new Vector3 (targetResize, targetResize);
 
 		m_isResize = true;
